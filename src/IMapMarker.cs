@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace ELLEDEX.World
+{
+  public interface IMapMarker
+  {
+    GameObject goOwner
+    {
+      get;
+    }
+  
+    MapMarkerType eMapMarkerType
+    {
+      get;
+    }
+  }
+}

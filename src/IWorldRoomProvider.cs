@@ -1,0 +1,10 @@
+namespace ELLEDEX.World
+{
+  public interface IWorldRoomProvider
+  {
+    WorldRoom Room
+    {
+      get;
+    }
+  }
+}
