@@ -21,7 +21,7 @@ namespace ELLEDEX.World
 		
 		private void OnEnable()
 		{
-			m_highlightEffect.highlighted = m_conditionList.bInitializeConditionsEventBased( OnConditionStateChanged );
+			m_highlightEffect.highlighted = m_conditionList.bInitializeConditionsEventBased( OnConditionStateChanged ) == m_bTargetEnabledState;
 		}
 
 		private void OnDisable()

@@ -59,10 +59,18 @@ namespace ELLEDEX.World
 
 		protected virtual void AddMapMarkerToRoomContent( IMapMarker _mapMarker, bool _bForceDiscovered = false )
 		{
+			if( _bForceDiscovered )
+				m_roomContent.AddContent( ref m_roomContent.m_dictDiscoveredContent, _mapMarker );
+			else
+				m_roomContent.AddContent( ref m_roomContent.m_dictUndiscoveredContent, _mapMarker );
+
+			OnRoomContentChanged?.Invoke( this, m_roomContent );
 		}
 
 		protected virtual void RemoveMapMarkerFromRoomContent( IMapMarker _mapMarker )
 		{
+			m_roomContent.RemoveFromContent( _mapMarker );
+			OnRoomContentChanged?.Invoke( this, m_roomContent );
 		}
 
 		protected virtual void OnMapMarkerObjectInitialized( IMapMarker _mapMarker, bool _bForceDiscover = false )

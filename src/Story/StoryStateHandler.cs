@@ -238,7 +238,7 @@ namespace ELLEDEX.World.Story
         }
       }
 
-      return ActiveStoryState;
+      return s_activeStoryState;
     }
 
     private static void OnStoryStateConditionsChanged(GenericDataConditionList<IProgressionMilestoneDataCondition, PlayerProgressionConditionMockClass> _conditionList, bool _bConditionsMet)
