@@ -57,16 +57,18 @@ namespace ELLEDEX.World.Tests
 		}
 
 		[Fact]
-		public void StoryStateCondition_FollowsTheActiveState_AndNoStateIsFalse()
+		public void StoryStateCondition_FollowsTheActiveState_AndNoStateIsNullAndFalse()
 		{
 			m_arStates = new[] { State( StoryState.Tutorial, Unseen( HasComparer.Has ) ) };
 			StartHandler();
 			Func<bool> isTutorial = Watch( With( new StoryStateCondition(), IsComparer.Is, StoryState.Tutorial ) ), isNotTutorial = Watch( With( new StoryStateCondition(), IsComparer.IsNot, StoryState.Tutorial ) );
+			Assert.Null( ActiveStoryState );
 			Assert.False( isTutorial() );
 			Assert.False( isNotTutorial() );
 
 			ProgressionSaveData.UnlockProgressionMilestone( m_milestone1 );
 
+			Assert.Equal( new[] { StoryState.Tutorial }, m_liStateChanges );
 			Assert.True( isTutorial() );
 			Assert.False( isNotTutorial() );
 		}

@@ -32,21 +32,6 @@ namespace ELLEDEX.World.Tests
 		}
 
 		[Fact]
-		public void StoryState_IsNoneWhileNoEntryHolds_ThenSetOnceOneDoes()
-		{
-			m_arStates = new[] { State( StoryState.Tutorial, Unseen( HasComparer.Has ) ) };
-			StartHandler();
-
-			Assert.Null( ActiveStoryState );
-			Assert.Null( ActiveStoryState );
-
-			ProgressionSaveData.UnlockProgressionMilestone( m_milestone1 );
-
-			Assert.Equal( StoryState.Tutorial, ActiveStoryState.eStoryState );
-			Assert.Equal( new[] { StoryState.Tutorial }, m_liStateChanges );
-		}
-
-		[Fact]
 		public void StorySequence_IsPickedReplacedAndCleared_ForcingItsDaytimeWhileActive()
 		{
 			StartHandler();
