@@ -48,12 +48,12 @@ namespace ELLEDEX.World
 
 		private static IEnumerator coroLerpTimeScale()
 		{
-			while( s_fTimeScaleLerpTime < s_fTimeScaleLerpDuration )
+			while( s_fTimeScaleLerpTime < s_fTimeScaleLerpDuration || s_fTimeScaleLerpTime == 0f )
 			{
 				if( !GameStateManager.bGamePaused )
 				{
 					s_fTimeScaleLerpTime			+= Time.unscaledDeltaTime;
-					float fProgress					= Mathf.Clamp01( s_fTimeScaleLerpTime / s_fTimeScaleLerpDuration );
+					float fProgress					= s_fTimeScaleLerpDuration > 0f ? Mathf.Clamp01( s_fTimeScaleLerpTime / s_fTimeScaleLerpDuration ) : 1f;
 
 					float fTimeScale				= Mathf.Lerp( s_fTimeScaleLerpStartValue, s_fTimeScaleLerpTargetValue, fProgress );
 

@@ -137,7 +137,7 @@ namespace UnityEngine.AddressableAssets
 		//	stand-in only: an asset of the host's catalogue under its labels
 		public static void RegisterAsset( object _asset, params string[] _arLabels ) => s_liCatalog.Add( ( _asset, _arLabels ) );
 
-		//	a load that finds nothing under the key fails, its Result holding what it loaded: nothing
+		//	a load that finds nothing under the key fails, and a failed load holds no Result
 		public static AsyncOperationHandle<IList<T>> LoadAssetsAsync<T>( object _key, Action<T> _callback )
 		{
 			object key = _key is IKeyEvaluator keyEvaluator ? keyEvaluator.RuntimeKey : _key;
@@ -151,7 +151,7 @@ namespace UnityEngine.AddressableAssets
 					_callback?.Invoke( asset );
 				}
 
-				return ( liAssets, liAssets.Count > 0 );
+				return ( liAssets.Count > 0 ? liAssets : null, liAssets.Count > 0 );
 			} );
 		}
 

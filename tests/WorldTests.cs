@@ -63,7 +63,7 @@ namespace ELLEDEX.World.Tests
 		}
 
 		[Fact]
-		public void GameTime_StandsStillWhilePaused_AndACallDuringAChangeRetargetsIt()
+		public void GameTime_StandsStillWhilePaused_ACallDuringAChangeRetargetsIt_AndAZeroDurationChangesInOneStep()
 		{
 			EngineLoop.StepFrame( 0.25f );
 			GameStateManager.bGamePaused = true;
@@ -80,6 +80,12 @@ namespace ELLEDEX.World.Tests
 			Assert.Equal( 0.75f, Time.timeScale );
 			EngineLoop.StepFrame( 0.25f );
 			Assert.Equal( 1f, Time.timeScale );
+
+			GameTime.SetGameTimeScale( 0.5f, 0f );
+			EngineLoop.StepFrame( 0.25f );
+			Assert.Equal( 0.5f, Time.timeScale );
+			Time.timeScale		= 1f;
+			Time.fixedDeltaTime	= 0.02f;
 		}
 
 		[Fact]

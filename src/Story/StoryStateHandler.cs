@@ -434,7 +434,7 @@ namespace ELLEDEX.World.Story
       {
         Debug.LogError("Failed to load Story Objectives!", this);
       }
-      s_liStoryObjectives = s_loadObjectiveHandle.Result;
+      s_liStoryObjectives = s_loadObjectiveHandle.Result ?? new List<StoryObjective_SO>();
       InitializeStoryObjectives();
 
       _finishedCallback?.Invoke();
