@@ -225,16 +225,16 @@ namespace ELLEDEX.World.Story
       {
         for (int i = s_storyFlowSO.arStoryStates.Length - 1; i >= 0; --i)
         {
-          StoryStateData _storyStateData = s_storyFlowSO.arStoryStates[i];
-          if (_storyStateData.bConditionsMet())
+          StoryStateData storyStateData = s_storyFlowSO.arStoryStates[i];
+          if (storyStateData.bConditionsMet())
           {
-            ActiveStoryState = _storyStateData;
+            ActiveStoryState = storyStateData;
             break;
           }
 
           s_dictRemainingStoryStates ??= new();
-          s_dictRemainingStoryStates[_storyStateData.StateConditions] = i;
-          _storyStateData.StateConditions.bInitializeConditionsEventBased(ProgressionMilestoneDataConditionList.s_mockCheckTarget, OnStoryStateConditionsChanged);
+          s_dictRemainingStoryStates[storyStateData.StateConditions] = i;
+          storyStateData.StateConditions.bInitializeConditionsEventBased(ProgressionMilestoneDataConditionList.s_mockCheckTarget, OnStoryStateConditionsChanged);
         }
       }
 
@@ -256,10 +256,10 @@ namespace ELLEDEX.World.Story
     {
       if (s_dictRemainingStoryStates != null)
       {
-        foreach ((GenericDataConditionList<IProgressionMilestoneDataCondition, PlayerProgressionConditionMockClass> _conditionList, int _) in s_dictRemainingStoryStates)
+        foreach ((GenericDataConditionList<IProgressionMilestoneDataCondition, PlayerProgressionConditionMockClass> conditionList, int _) in s_dictRemainingStoryStates)
         {
-          _conditionList.DisableEventBasedConditionStateChange();
-          _conditionList.Dispose();
+          conditionList.DisableEventBasedConditionStateChange();
+          conditionList.Dispose();
         }
         s_dictRemainingStoryStates = null;
       }
@@ -364,10 +364,10 @@ namespace ELLEDEX.World.Story
     {
       if (s_dictRemainingStorySequences != null)
       {
-        foreach ((GenericDataConditionList<IProgressionMilestoneDataCondition, PlayerProgressionConditionMockClass> _conditionList, int _) in s_dictRemainingStorySequences)
+        foreach ((GenericDataConditionList<IProgressionMilestoneDataCondition, PlayerProgressionConditionMockClass> conditionList, int _) in s_dictRemainingStorySequences)
         {
-          _conditionList.DisableEventBasedConditionStateChange();
-          _conditionList.Dispose();
+          conditionList.DisableEventBasedConditionStateChange();
+          conditionList.Dispose();
         }
         s_dictRemainingStorySequences = null;
       }
