@@ -6,7 +6,7 @@ using ELLEDEX.World.Story;
 namespace ELLEDEX.World
 {
 	/*
-		Condition that can be used to check the if a certain Story Objective is active.
+		Condition that can be used to check if a certain Story Objective is active.
 	*/
 	public class StoryObjectiveCondition : ProgressionMilestoneDataConditionBase<IsComparer, StoryObjective_SO>
 	{

@@ -41,7 +41,7 @@ namespace ELLEDEX.World
 		
 		public virtual bool bCanTeleportToRoom() => false;
 
-		public virtual void SetVisited( bool _bVisisted ) => bVisited = _bVisisted;
+		public virtual void SetVisited( bool _bVisited ) => bVisited = _bVisited;
 
 		public virtual void SetCurrentRoom( bool _bCurrentRoom )
 		{
